@@ -449,9 +449,9 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
 
                         dataType.InnerText = ServerConnectionManager.SingletonInstance.DataTypeInteger(dataTypeInstance.DataType).ToString(CultureInfo.CreateSpecificCulture("en-US"));
 
-                        if (activeConsumer.ActiveConsumer == ActiveConsumerView.Active)
+                        if (activeConsumer.ActiveConsumer == ActiveConsumerView.WhereStatement)
                         {
-                            // Active consumers get WhereStatement "-1" and others "0".
+                            // WHERE columns get WhereStatement "-1" and mapped columns "0".
                             whereStatement.Value = Convert.ToString(-1, CultureInfo.CreateSpecificCulture("en-US"));
                         }
                         else
@@ -555,8 +555,8 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                         (null != doInsertInstance)
                        )
                     {
-                        // MultiRowsHandling is 1 only for FinishAnyway, otherwise 0.
-                        multiRowHandlingNode.InnerText = (errorMessageInstance.ErrorMessageHandling == ErrorMessageOptions.FinishAnyway) ? Convert.ToString(1, CultureInfo.CreateSpecificCulture("en-US")) : Convert.ToString(0, CultureInfo.CreateSpecificCulture("en-US"));
+                        // MultiRowsHandling is 1 only for MessageHandlingAllRows, otherwise 0.
+                        multiRowHandlingNode.InnerText = (errorMessageInstance.ErrorMessageHandling == ErrorMessageOptions.MessageHandlingAllRows) ? Convert.ToString(1, CultureInfo.CreateSpecificCulture("en-US")) : Convert.ToString(0, CultureInfo.CreateSpecificCulture("en-US"));
 
                         doInsert.InnerText = (doInsertInstance.DoInsert == true) ? Convert.ToString(1, CultureInfo.CreateSpecificCulture("en-US")) : Convert.ToString(0, CultureInfo.CreateSpecificCulture("en-US"));
 

@@ -312,7 +312,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                         {
                             if (providerConnectionXml.GetElementsByTagName("DataColumn").Count > 0)
                             {
-                                columnName.ColumnName = providerConnectionXml.GetElementsByTagName("DataColumn")[0].InnerText;
+                                columnName.ColumnName = providerConnectionXml.GetElementsByTagName("DataDescProviderSQL")[0].InnerText;
                             }
 
                             if (providerConnectionXml.GetElementsByTagName("DataType").Count > 0)
@@ -423,11 +423,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                             XmlNode nodeData = consumerConnectionNode.GetElementsByTagName("DataDescConsumerSQL")[0];
                             if (nodeData.Attributes["WhereStatement"] != null)
                             {
-                                // Only the exact text "-1" activates the consumer. Any other value
-                                // leaves ActiveConsumer unchanged rather than resetting it.
+                                // Only the exact text "-1" marks the column as WHERE column. Any other
+                                // value leaves ActiveConsumer unchanged rather than resetting it.
                                 if (nodeData.Attributes["WhereStatement"].Value == Convert.ToString(-1, CultureInfo.CreateSpecificCulture("en-US")))
                                 {
-                                    activConsumer.ActiveConsumer = ActiveConsumerView.True;
+                                    activConsumer.ActiveConsumer = ActiveConsumerView.WhereStatement;
                                 }
                             }
                         }

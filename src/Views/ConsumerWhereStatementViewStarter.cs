@@ -204,7 +204,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 }
                 if (container[IDATATYPE_DATATYPE] != null)
                 {
-                    container[IDATATYPE_DATATYPE].PropertyValue = ((ConsumerWhereStatement)ViewUserControl).DataTypeComboAdap;
+                    container[IDATATYPE_DATATYPE].PropertyValue = ((ConsumerWhereStatement)ViewUserControl).DataTypeComboAdap.PropertyValue;
                 }
                 if (container[IACTIVECONSUMER_ACTIVECONSUMER] != null)
                 {

@@ -76,11 +76,12 @@ namespace Siemens.Automation.UI.Controls
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            base.OnSelectedIndexChanged(e);
             if (!m_Showing)
             {
                 UpdateVisible();
             }
+
+            base.OnSelectedIndexChanged(e);
         }
 
         protected override void Dispose(bool disposing)

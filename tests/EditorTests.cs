@@ -141,6 +141,22 @@ namespace DyDatabase.Tests
         }
 
         [Fact]
+        public void ColumnViewFollowsTableChangedInSettings()
+        {
+            Project.Set<IDatabaseProviderConsumerData>(m_Project.Provider).DatabaseEnum = DatabaseOptions.MSSQL;
+            Project.Set<IDatabaseProviderConsumerData>(m_Project.Provider).ConnectionStr = Project.Unreachable;
+            CoreObject column = m_Project.AddProviderConnection();
+            Edit(column);
+            Edit(m_Project.Settings);
+
+            Project.Set<IColumnName>(column).ColumnName = "Qty";
+            Field<TextBox>("Settings", "Table").Text = "Orders";
+
+            Assert.Equal("ProviderTableView", m_Area.SelectedTab.Text);
+            Assert.Equal("Qty", Field<ComboBox>("ProviderTableView", "Column").Text);
+        }
+
+        [Fact]
         public void MapsConsumerColumn()
         {
             Project.Set<IDatabaseProviderConsumerData>(m_Project.Consumer).DatabaseEnum = DatabaseOptions.MSSQL;

@@ -182,6 +182,47 @@ namespace DyDatabase.Tests
             Assert.Equal("ConsumerWhereStatementView", m_Area.SelectedTab.Text);
         }
 
+        /// <summary>A table view given another column: edits made in its open control don't reach that column.</summary>
+        [Theory]
+        [InlineData("Provider", "ProviderTableView", "ProviderWhereStatementView")]
+        [InlineData("Consumer", "ConsumerTableView", "ConsumerWhereStatementView")]
+        public void TableViewGivenAnotherColumnKeepsThatColumnsValues(string config, string view, string otherView)
+        {
+            CoreObject owner = config == "Provider" ? m_Project.Provider : m_Project.Consumer;
+            Project.Set<IDatabaseProviderConsumerData>(owner).DatabaseEnum = DatabaseOptions.MSSQL;
+            Project.Set<IDatabaseProviderConsumerData>(owner).ConnectionStr = Project.Unreachable;
+            CoreObject first = config == "Provider" ? m_Project.AddProviderConnection() : m_Project.AddConsumerConnection();
+            CoreObject second = config == "Provider" ? m_Project.AddProviderConnection() : m_Project.AddConsumerConnection();
+            Project.Set<IColumnName>(second).ColumnName = "Price";
+            Edit(first);
+            m_Area.SelectedTab = Tab(view);
+
+            m_Area.ActiveStarter.SetPayload(second);
+            Field<ComboBox>(view, "Column").Text = "Qty";
+            m_Area.SelectedTab = Tab(otherView);
+            m_Area.SelectedTab = Tab(view);
+
+            Assert.Equal("Price", Project.Set<IColumnName>(second).ColumnName);
+        }
+
+        [Fact]
+        public void WhereViewGivenAColumnOfAnotherConsumerNoLongerFollowsTheFirst()
+        {
+            Project.Set<IDatabaseProviderConsumerData>(m_Project.Consumer).DatabaseEnum = DatabaseOptions.MSSQL;
+            Project.Set<IDatabaseProviderConsumerData>(m_Project.Consumer).ConnectionStr = Project.Unreachable;
+            CoreObject first = m_Project.AddConsumerConnection();
+            CoreObject second = Project.Registration.CreateObject("ConsumerConnection", Project.Registration.CreateObject("Consumer", m_Project.Consumer.Parent));
+            Project.Set<IActiveConsumer>(second).ActiveConsumer = ActiveConsumerView.WhereStatement;
+            Edit(first);
+            m_Area.SelectedTab = Tab("ConsumerWhereStatementView");
+
+            m_Area.ActiveStarter.SetPayload(second);
+            m_Area.SelectedTab = Tab("ConsumerTableView");
+            Project.Set<ISettingsData>(m_Project.Consumer).ConnectionInEdit = "Results";
+
+            Assert.Equal("ConsumerTableView", m_Area.SelectedTab.Text);
+        }
+
         [Theory]
         [InlineData("Provider", CommandReturnCodes.Error)]
         [InlineData("Settings", CommandReturnCodes.Error)]

@@ -117,8 +117,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
             }
             set
             {
-                // The base setter runs first so the subscription below goes to the new frame;
-                // assigning a frame twice subscribes twice, since nothing is detached here.
+                if (ViewFrame != null)
+                {
+                    ViewFrame.VisibleChanged -= new EventHandler(ViewFrame_VisibleChanged);
+                }
+                // The base setter runs first so the subscription below goes to the new frame.
                 base.ViewFrame = value;
                 if (ViewFrame != null)
                 {
@@ -136,12 +139,16 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
             {
                 // A payload that is not an ICoreObject is ignored, leaving the base object and all
                 // adapters unchanged.
+                if (payload != BaseCoreObject)
+                {
+                    m_ColumnNameAdap = null;
+                    m_DataTypeAdap = null;
+                }
                 base.BaseCoreObject = (ICoreObject)payload;
                 IPropertyContainer container = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
                 if (container != null)
                 {
-                    // The adapters are created only once, so a second payload keeps the local
-                    // adapters from the first object.
+                    // The adapters are kept only while the payload stays the same object.
                     if (m_ColumnNameAdap == null)
                     {
                         m_ColumnNameAdap = new StringPropertyAdapter("Column Name", container[ICOLUMNNAME_COLUMNNAME]);
@@ -150,16 +157,18 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                     {
                         m_DataTypeAdap = new StringPropertyAdapter("Data Type", container[IDATATYPE_DATATYPE]);
                     }
+                    if (m_ObjFrameDataTypeAdap != null)
+                    {
+                        m_ObjFrameDataTypeAdap.PropertyChanged -= new EventHandler<PropertyAdapterUpdateEventArgs>(ObjFrameDataTypeAdap_PropertyChanged);
+                    }
                     // for new TableColumn. The Name and DataType adaps should be default values calculated from its parent(Index table)
-                    if (container[IACTIVECONSUMER_ACTIVECONSUMER] != null &&
+                    if (container[IACTIVECONSUMER_ACTIVECONSUMER] != null && container[IACTIVECONSUMER_ACTIVECONSUMER].PropertyValue != null &&
                         ((ActiveConsumerView)container[IACTIVECONSUMER_ACTIVECONSUMER].PropertyValue) == ActiveConsumerView.ColumnMapping)
                     {
                         m_ColumnNameAdap.PropertyValue = container[ICOLUMNNAME_COLUMNNAME].PropertyValue;
                         m_DataTypeAdap.PropertyValue = container[IDATATYPE_DATATYPE].PropertyValue;
                         // To capture the change in ObjFrame DataType
                         m_ObjFrameDataTypeAdap = container[IDATATYPE_DATATYPE];
-                        // This handler is attached on every such payload and removed once in
-                        // Close, so repeated payloads add duplicate handlers.
                         m_ObjFrameDataTypeAdap.PropertyChanged += new EventHandler<PropertyAdapterUpdateEventArgs>(ObjFrameDataTypeAdap_PropertyChanged);
                     }
                 }
@@ -169,6 +178,10 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 container = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject.GetParent());
                 if (container != null && container[ISETTINGSDATA_CONNECTIONINEDIT] != null)
                 {
+                    if (m_ConnectionInEditAdap != null)
+                    {
+                        m_ConnectionInEditAdap.PropertyChanged -= new System.EventHandler<PropertyAdapterUpdateEventArgs>(ConnectionInEditAdap_PropertyChanged);
+                    }
                     m_ConnectionInEditAdap = container[ISETTINGSDATA_CONNECTIONINEDIT];
                     m_ConnectionInEditAdap.PropertyChanged += new System.EventHandler<PropertyAdapterUpdateEventArgs>(ConnectionInEditAdap_PropertyChanged);
                 }

@@ -81,6 +81,10 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 {
                     throw new System.ArgumentNullException("value");
                 }
+                if (BaseViewFrame != null)
+                {
+                    BaseViewFrame.VisibleChanged -= new EventHandler(ViewFrame_VisibleChanged);
+                }
                 BaseViewFrame = value;
 
                 // if while creating the index table only, after the node gets created
@@ -93,14 +97,12 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 // newly created index node opens this view on its own.
                 if (propertyContainerCoreObject != null 
                     && BaseViewFrame != null
-                    && propertyContainerCoreObject[IACTIVECONSUMER_ACTIVECONSUMER] != null && ((ActiveConsumerView)propertyContainerCoreObject[IACTIVECONSUMER_ACTIVECONSUMER].PropertyValue) == ActiveConsumerView.WhereStatement
+                    && propertyContainerCoreObject[IACTIVECONSUMER_ACTIVECONSUMER] != null && propertyContainerCoreObject[IACTIVECONSUMER_ACTIVECONSUMER].PropertyValue != null && ((ActiveConsumerView)propertyContainerCoreObject[IACTIVECONSUMER_ACTIVECONSUMER].PropertyValue) == ActiveConsumerView.WhereStatement
                     && BaseViewFrame.CanActivate)
                 {
                     BaseViewFrame.Activate(true);
                 }
 
-                // Assigning a frame twice subscribes the handler twice, since nothing is detached
-                // here.
                 if(ViewFrame!=null)
                 {
                     ViewFrame.VisibleChanged += new EventHandler(ViewFrame_VisibleChanged);
@@ -141,8 +143,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 IPropertyContainer propertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject.GetParent());
                 if (propertyContainer != null && propertyContainer[ISETTINGSDATA_CONNECTIONINEDIT] != null)
                 {
+                    if (m_ConnectionInEditAdap != null)
+                    {
+                        m_ConnectionInEditAdap.PropertyChanged -= new System.EventHandler<PropertyAdapterUpdateEventArgs>(ConnectionInEditAdap_PropertyChanged);
+                    }
                     m_ConnectionInEditAdap = propertyContainer[ISETTINGSDATA_CONNECTIONINEDIT];
-                    // Each payload attaches another handler while Close removes only one.
                     m_ConnectionInEditAdap.PropertyChanged += new System.EventHandler<PropertyAdapterUpdateEventArgs>(ConnectionInEditAdap_PropertyChanged);
                 }
             }

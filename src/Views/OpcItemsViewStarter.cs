@@ -140,8 +140,13 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                     throw new ArgumentNullException("value");
                 }
 
-                // The frame is stored before anything else so that base.ViewFrame returns it for
-                // the subscription below.
+                if (BaseViewFrame != null)
+                {
+                    BaseViewFrame.VisibleChanged -= ViewFrame_VisibleChanged;
+                }
+
+                // The frame is stored before the subscription so that base.ViewFrame returns it
+                // for the subscription below.
                 BaseViewFrame = value;
 
                 if (base.ViewFrame != null)
@@ -168,6 +173,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                     {
                         m_ColumnNameAdap.PropertyValue = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue;
                         m_DataTypeAdap.PropertyValue = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue;
+                        if (m_ObjFrameDataTypeAdap != null)
+                        {
+                            m_ObjFrameDataTypeAdap.PropertyChanged -= ObjFrameDataTypeAdap_PropertyChanged;
+                        }
+
                         m_ObjFrameDataTypeAdap = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"];
                         // While the view is visible, changes to DataType made elsewhere are copied
                         // back into the buffer.
@@ -184,6 +194,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
                     if (opcitemPropertyContainer != null && opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"] != null)
                     {
+                        if (m_ConnectionInEditAdap != null)
+                        {
+                            m_ConnectionInEditAdap.PropertyChanged -= ConnectionInEditAdap_PropertyChanged;
+                        }
+
                         m_ConnectionInEditAdap = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"];
                         m_ConnectionInEditAdap.PropertyChanged += ConnectionInEditAdap_PropertyChanged;
                     }

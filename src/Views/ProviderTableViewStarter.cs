@@ -124,14 +124,19 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
             if (providerTable != null)
             {
+                if (providerTable != BaseCoreObject)
+                {
+                    m_ColumnNameAdap = null;
+                    m_DataTypeAdap = null;
+                }
+
                 BaseCoreObject = providerTable;
 
                 IPropertyContainer opcItemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
 
                 if (opcItemPropertyContainer != null)
                 {
-                    // Existing adapters are kept across repeated payloads, so on a second call
-                    // they still wrap the first object's properties.
+                    // Existing adapters are kept only while the payload stays the same object.
                     if (m_ColumnNameAdap == null)
                     {
                         m_ColumnNameAdap = new StringPropertyAdapter("Column Name",
@@ -144,6 +149,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                             opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"]);
                     }
 
+                    if (m_ObjFrameDataTypeAdap != null)
+                    {
+                        m_ObjFrameDataTypeAdap.PropertyChanged -= ObjFrameDataTypeAdap_PropertyChanged;
+                    }
+
                     // This is the mirror of the OPC view: seeding happens only when
                     // IsOPCConnection is false. The flag is parsed with a fixed en-US culture
                     // here, while the other checks use CommonConstants.FormatProviderCultureInfo.
@@ -153,8 +163,6 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                         m_ColumnNameAdap.PropertyValue = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue;
                         m_DataTypeAdap.PropertyValue = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue;
                         m_ObjFrameDataTypeAdap = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"];
-                        // Each call to SetPayload that reaches this line attaches the handler
-                        // again, and Close detaches it only once.
                         m_ObjFrameDataTypeAdap.PropertyChanged += ObjFrameDataTypeAdap_PropertyChanged;
                     }
 
@@ -162,9 +170,12 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
                     if (opcItemPropertyContainer != null && opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"] != null)
                     {
+                        if (m_ConnectionInEditAdap != null)
+                        {
+                            m_ConnectionInEditAdap.PropertyChanged -= ConnectionInEditAdap_PropertyChanged;
+                        }
+
                         m_ConnectionInEditAdap = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"];
-                        // Each call to SetPayload that reaches this line attaches the handler
-                        // again, and Close removes one subscription from the adapter held last.
                         m_ConnectionInEditAdap.PropertyChanged += ConnectionInEditAdap_PropertyChanged;
                     }
                 }
@@ -202,6 +213,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
             set
             {
+                if (ViewFrame != null)
+                {
+                    ViewFrame.VisibleChanged -= ViewFrame_VisibleChanged;
+                }
+
                 base.ViewFrame = value;
                 // A null frame is passed on to the base setter without a check, in contrast with
                 // the OPC view, which throws ArgumentNullException.

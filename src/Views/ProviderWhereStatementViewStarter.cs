@@ -88,6 +88,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
             set
             {
+                if (ViewFrame != null)
+                {
+                    ViewFrame.VisibleChanged -= ViewFrame_VisibleChanged;
+                }
+
                 base.ViewFrame = value;
                 if (ViewFrame != null)
                 {

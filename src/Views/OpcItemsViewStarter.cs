@@ -154,31 +154,31 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                     base.ViewFrame.VisibleChanged += ViewFrame_VisibleChanged;
                 }
 
-                IPropertyContainer opcitemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
-                if (opcitemPropertyContainer != null)
+                IPropertyContainer opcItemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
+                if (opcItemPropertyContainer != null)
                 {
                     // These adapters wrap the item's own ColumnName and DataType properties and
                     // act as edit buffers for the mapping control.
                     m_ColumnNameAdap = new StringPropertyAdapter("Column Name",
-                            opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"]);
+                            opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"]);
 
                     m_DataTypeAdap = new StringPropertyAdapter("Data Type",
-                         opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"]);
+                         opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"]);
 
                     // The buffers are seeded and the frame activated only for items already
                     // flagged as OPC; for other items the buffers keep whatever the wrapped
                     // properties give.
-                    if (opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"] != null &&
-                        Convert.ToBoolean(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
+                    if (opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"] != null &&
+                        Convert.ToBoolean(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
                     {
-                        m_ColumnNameAdap.PropertyValue = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue;
-                        m_DataTypeAdap.PropertyValue = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue;
+                        m_ColumnNameAdap.PropertyValue = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue;
+                        m_DataTypeAdap.PropertyValue = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue;
                         if (m_ObjFrameDataTypeAdap != null)
                         {
                             m_ObjFrameDataTypeAdap.PropertyChanged -= ObjFrameDataTypeAdap_PropertyChanged;
                         }
 
-                        m_ObjFrameDataTypeAdap = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"];
+                        m_ObjFrameDataTypeAdap = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"];
                         // While the view is visible, changes to DataType made elsewhere are copied
                         // back into the buffer.
                         m_ObjFrameDataTypeAdap.PropertyChanged += ObjFrameDataTypeAdap_PropertyChanged;
@@ -190,16 +190,16 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
 
                     // The same variable is reused for the parent's container, so the item's
                     // container can no longer be reached from here on.
-                    opcitemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject.GetParent());
+                    opcItemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject.GetParent());
 
-                    if (opcitemPropertyContainer != null && opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"] != null)
+                    if (opcItemPropertyContainer != null && opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"] != null)
                     {
                         if (m_ConnectionInEditAdap != null)
                         {
                             m_ConnectionInEditAdap.PropertyChanged -= ConnectionInEditAdap_PropertyChanged;
                         }
 
-                        m_ConnectionInEditAdap = opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"];
+                        m_ConnectionInEditAdap = opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ISettingsData.ConnectionInEdit"];
                         m_ConnectionInEditAdap.PropertyChanged += ConnectionInEditAdap_PropertyChanged;
                     }
                 }
@@ -239,25 +239,25 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                 if (settingsObject != null && settingsObject.GetAttributeSet(typeof(ISettingsData), false) != null &&
                     !string.IsNullOrEmpty(((settingsObject.GetAttributeSet(typeof(ISettingsData), false)) as ISettingsData).ConnectionInEdit))
                 {
-                    IPropertyContainer opcitemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
+                    IPropertyContainer opcItemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
 
-                    if (opcitemPropertyContainer != null && opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"] != null &&
-                        Convert.ToBoolean(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
+                    if (opcItemPropertyContainer != null && opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"] != null &&
+                        Convert.ToBoolean(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IOPCConnection.IsOPCConnection"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
                     {
                         // Each buffer is written only when its string form differs from the stored
                         // value, which avoids raising change events that alter nothing.
-                        if (opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"] != null &&
+                        if (opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"] != null &&
                             ColumnNameAdap != null &&
-                            Convert.ToString(ColumnNameAdap.PropertyValue, CommonConstants.FormatProviderCultureInfo) != Convert.ToString(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
+                            Convert.ToString(ColumnNameAdap.PropertyValue, CommonConstants.FormatProviderCultureInfo) != Convert.ToString(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
                         {
-                            ColumnNameAdap.PropertyValue = Convert.ToString(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue, CommonConstants.FormatProviderCultureInfo);
+                            ColumnNameAdap.PropertyValue = Convert.ToString(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IColumnName.ColumnName"].PropertyValue, CommonConstants.FormatProviderCultureInfo);
                         }
 
-                        if (opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"] != null &&
+                        if (opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"] != null &&
                             DataTypeAdap != null &&
-                            Convert.ToString(DataTypeAdap.PropertyValue, CommonConstants.FormatProviderCultureInfo) != Convert.ToString(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
+                            Convert.ToString(DataTypeAdap.PropertyValue, CommonConstants.FormatProviderCultureInfo) != Convert.ToString(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue, CommonConstants.FormatProviderCultureInfo))
                         {
-                            DataTypeAdap.PropertyValue = Convert.ToString(opcitemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue, CommonConstants.FormatProviderCultureInfo);
+                            DataTypeAdap.PropertyValue = Convert.ToString(opcItemPropertyContainer["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.IDataType.DataType"].PropertyValue, CommonConstants.FormatProviderCultureInfo);
                         }
 
                         // Activating a hidden frame raises VisibleChanged, and that handler writes

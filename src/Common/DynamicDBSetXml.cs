@@ -396,13 +396,13 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                         dataType = consumerConnectionCoreObject.GetAttributeSet(typeof(IDataType)) as IDataType;
                     }
 
-                    IActiveConsumer activConsumer = null;
+                    IActiveConsumer activeConsumer = null;
                     if (consumerConnectionCoreObject.GetAttributeSet(typeof(IActiveConsumer), false) != null)
                     {
-                        activConsumer = consumerConnectionCoreObject.GetAttributeSet(typeof(IActiveConsumer), false) as IActiveConsumer;
+                        activeConsumer = consumerConnectionCoreObject.GetAttributeSet(typeof(IActiveConsumer), false) as IActiveConsumer;
                     }
 
-                    if (columnName != null && dataType != null && activConsumer != null)
+                    if (columnName != null && dataType != null && activeConsumer != null)
                     {
                         consumerConnectionNode = new XmlDocument();
                         consumerConnectionNode.LoadXml(((XmlNode)consumerConnectionXmlNode).OuterXml);
@@ -427,7 +427,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                                 // value leaves ActiveConsumer unchanged rather than resetting it.
                                 if (nodeData.Attributes["WhereStatement"].Value == Convert.ToString(-1, CultureInfo.CreateSpecificCulture("en-US")))
                                 {
-                                    activConsumer.ActiveConsumer = ActiveConsumerView.WhereStatement;
+                                    activeConsumer.ActiveConsumer = ActiveConsumerView.WhereStatement;
                                 }
                             }
                         }

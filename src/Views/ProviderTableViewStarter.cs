@@ -120,17 +120,17 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
         {
             // Payloads that are not ICoreObject are ignored, and the previous BaseCoreObject and
             // adapters are kept.
-            ICoreObject providerTable = payload as ICoreObject;
+            ICoreObject providerConnection = payload as ICoreObject;
 
-            if (providerTable != null)
+            if (providerConnection != null)
             {
-                if (providerTable != BaseCoreObject)
+                if (providerConnection != BaseCoreObject)
                 {
                     m_ColumnNameAdap = null;
                     m_DataTypeAdap = null;
                 }
 
-                BaseCoreObject = providerTable;
+                BaseCoreObject = providerConnection;
 
                 IPropertyContainer opcItemPropertyContainer = CommonHelper.SingletonInstance.RetrievePropertyContainer(BaseCoreObject);
 

@@ -144,11 +144,11 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Views
                     {
                         IPropertyAdapter iPropAdapTable = iPropConTable["Siemens.Welrator.Hmi.WinCCIDB.CommonControls.ModelData.ITableName.Table"];
 
-                        ICoreObject providerTableObject = CommonHelper.SingletonInstance.ProviderConfigFromSettings(BaseCoreObject);
+                        ICoreObject providerConfigObject = CommonHelper.SingletonInstance.ProviderConfigFromSettings(BaseCoreObject);
 
-                        if (providerTableObject != null && providerTableObject.GetAttributeSet(typeof(IDatabaseProviderConsumerData), false) != null)
+                        if (providerConfigObject != null && providerConfigObject.GetAttributeSet(typeof(IDatabaseProviderConsumerData), false) != null)
                         {
-                            IDatabaseProviderConsumerData providerConsumerData = (providerTableObject.GetAttributeSet(typeof(IDatabaseProviderConsumerData), false)) as IDatabaseProviderConsumerData;
+                            IDatabaseProviderConsumerData providerConsumerData = (providerConfigObject.GetAttributeSet(typeof(IDatabaseProviderConsumerData), false)) as IDatabaseProviderConsumerData;
 
                             DataTable tableColumns = null;
                             try

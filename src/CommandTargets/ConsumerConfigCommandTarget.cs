@@ -31,8 +31,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.CommandTargets
             // Commands other than Application.EditObject fall through and are reported as Aborted.
             CommandResult commandResult = new CommandResult(CommandReturnCodes.Aborted);
 
-            string commandId = command.CommandID;
-            switch (commandId)
+            switch (command.CommandID)
             {
                 case "Application.EditObject":
                     // The view identifier and the role view name must match the registered view,

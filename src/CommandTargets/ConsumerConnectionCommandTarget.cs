@@ -36,8 +36,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.CommandTargets
             // Any command other than Application.EditObject returns Aborted.
             CommandResult commandResult = new CommandResult(CommandReturnCodes.Aborted);
 
-            string commandId = command.CommandID;
-            switch (commandId)
+            switch (command.CommandID)
             {
                 case "Application.EditObject":
                     LoadConsumerConnectionView(command, ref commandResult);

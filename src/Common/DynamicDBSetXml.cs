@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Hmi.WinCCIDB.DyDatabase.Common
                         {
                             // The SQLGroup element is handed on as a navigable node.
                             // Where-statement parsing happens in WhereStatement, not here.
-                            WhereStatement.SetWhereStatementCoreObject(settingsCoreObject, (IXPathNavigable)providerSettingsNode.GetElementsByTagName("SQLGroup")[0]);
+                            WhereStatement.SetWhereStatementCoreObject(settingsCoreObject, providerSettingsNode.GetElementsByTagName("SQLGroup")[0]);
                         }
 
                         return true;
